@@ -1,0 +1,6 @@
+using UnityEngine;
+using System.IO.Ports;
+
+public class ArduinoFinder : MonoBehaviour {
+
+}

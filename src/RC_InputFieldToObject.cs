@@ -1,0 +1,41 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.Events;
+
+[RequireComponent(typeof(InputField))]
+public class RC_InputFieldToObject : MonoBehaviour {
+
+	[SerializeField]
+	public DynamicStringEvent targetValue; 
+
+	private InputField input;
+
+	void Awake () {
+
+		if (targetValue == null)
+			targetValue = new DynamicStringEvent();
+
+	}
+
+	void Start () {
+		input = GetComponent<InputField>();
+		// This fires only when editing ends, not on every keystroke.
+		input.onEndEdit.AddListener((a) => {
+			UpdateInput(input);
+		});
+	}
+
+	void Destroy () {
+		input.onEndEdit.RemoveAllListeners();
+	}
+
+	void UpdateInput(InputField target)
+	{
+		// Sends the text of the displayed text component, not input.text.
+		targetValue.Invoke (target.textComponent.text);
+
+	}
+
+	[System.Serializable]
+	public class DynamicStringEvent : UnityEvent<string> { }
+}
