@@ -19,8 +19,8 @@ public class RC_AnimatorSpeedFromRigidbody : MonoBehaviour {
 	// Update is called once per frame
 	void Update () {
         var vel=rb.velocity.magnitude;
-        // Above the threshold the animation freezes (speed 0). With the default multiplier,
-        // velocity 10 plays at speed 1.0, while velocity 20 exceeds 15 and stops it.
-        anim.speed=( vel > threshold) ? 0 : vel*multiplier;
+        // The Animator stays stopped (speed 0) up to the threshold. With the default multiplier,
+        // velocity 10 leaves it stopped, while velocity 20 exceeds 15 and plays at speed 2.0.
+        anim.speed=( vel > threshold) ? vel*multiplier : 0;
 	}
 }

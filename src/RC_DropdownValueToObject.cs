@@ -26,7 +26,7 @@ public class RC_DropdownValueToObject : MonoBehaviour {
 		});
 	}
 
-	void Destroy () {
+	void OnDestroy () {
 		dropdown.onValueChanged.RemoveAllListeners();
 	}
 

@@ -25,7 +25,7 @@ public class RC_InputFieldToObject : MonoBehaviour {
 		});
 	}
 
-	void Destroy () {
+	void OnDestroy () {
 		input.onEndEdit.RemoveAllListeners();
 	}
 
