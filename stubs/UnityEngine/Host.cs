@@ -68,15 +68,18 @@ namespace UnityEngine
             for (int i = 0; i < frames; i++) Frame();
         }
 
-        /// <summary>Forgets every object and all engine state, for the next test.</summary>
-        public static void Reset()
+        /// <summary>Forgets every object but those kept (with their children) and all engine state, for the next test.</summary>
+        public static void Reset(params GameObject[] keep)
         {
+            List<GameObject> kept = new List<GameObject>();
+            foreach (GameObject g in keep) if (g != null) g.Subtree(kept);
             foreach (GameObject g in objects.ToArray())
             {
+                if (kept.Contains(g)) continue;
                 g.destroyed = true;
                 foreach (Component c in g.components) c.destroyed = true;
+                objects.Remove(g);
             }
-            objects.Clear();
             doomed.Clear();
             invokes.Clear();
             routines.Clear();
