@@ -19,14 +19,14 @@ public class RC_GameManager : MonoBehaviour
     /// </summary>
     public static event GameStateChange OnGameStateChanged;
 
-    public string saveFileName = "gamemanager.json";
+    const string SaveFileName = "gamemanager.json";
 
     private GameState _currentGameState = GameState.Playing;
 
     public GameState CurrentGameState
     {
         get { return _currentGameState; }
-        set
+        private set
         {
             if (value == _currentGameState)
                 return;
@@ -101,7 +101,7 @@ public class RC_GameManager : MonoBehaviour
 
     string SavePath()
     {
-        return Path.Combine(Application.persistentDataPath, saveFileName);
+        return Path.Combine(Application.persistentDataPath, SaveFileName);
     }
 
     public void SaveData()
