@@ -101,6 +101,12 @@ public class CharacterTests : EngineTest
         }
         Assert.Equal(new[] { 4f, 0, -4, 0, 4 }, speeds.GetRange(0, 5));
         Assert.InRange(ai.transform.position.x, -3, 3);
+        ai.patrolParameters.pickRandomPoint = true;
+        for (int i = 0; i < 300; i++)
+        {
+            Host.Frame();
+            if (ai.GetComponent<Rigidbody2D>().velocity.x == 0) Assert.InRange(Mathf.Abs(ai.transform.position.x), 2, 4);
+        }
 
         BasicAI lost = Npc(BasicAI.MovementType.Patrol);
         Host.Frame();

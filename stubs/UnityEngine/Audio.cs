@@ -109,7 +109,6 @@ namespace UnityEngine
 
         public static bool IsRecording(string deviceName) => recording != null && recordingDevice == deviceName;
         public static void End(string deviceName) { if (IsRecording(deviceName)) recording = null; }
-        public static int GetPosition(string deviceName) => IsRecording(deviceName) ? position : 0;
 
         internal static void Step(float dt)
         {

@@ -13,7 +13,6 @@ namespace UnityEngine
         public static float time { get; internal set; }
         public static float deltaTime { get; internal set; }
         public static float fixedDeltaTime = 0.02f;
-        public static int frameCount { get; internal set; }
     }
 
     public static class Random
@@ -24,7 +23,6 @@ namespace UnityEngine
         /// <summary>The maximum is excluded.</summary>
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
         public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
-        public static float value => (float)rng.NextDouble();
     }
 
     public static class Debug
@@ -135,10 +133,8 @@ namespace UnityEngine
         public static T FromJson<T>(string json) => JsonSerializer.Deserialize<T>(json, options);
     }
 
-    public class AsyncOperation : YieldInstruction
-    {
-        public bool isDone => true;
-    }
+    /// <summary>Scene operations finish at once here.</summary>
+    public class AsyncOperation : YieldInstruction { }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true, Inherited = true)]
     public sealed class RequireComponent : Attribute

@@ -24,7 +24,6 @@ namespace UnityEngine
         {
             Time.deltaTime = frameTime;
             Time.time += frameTime;
-            Time.frameCount++;
             RunStarts();
 
             fixedTime += frameTime;
@@ -86,7 +85,6 @@ namespace UnityEngine
             fixedTime = 0;
             Time.time = 0;
             Time.deltaTime = frameTime;
-            Time.frameCount = 0;
             Random.InitState(1);
             Input.Reset();
             Debug.messages.Clear();

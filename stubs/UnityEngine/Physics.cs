@@ -21,17 +21,15 @@ namespace UnityEngine
         public bool isKinematic;
         public RigidbodyConstraints2D constraints;
         public CollisionDetectionMode2D collisionDetectionMode;
-        bool awake = true;
 
         /// <summary>An impulse changes velocity by force / mass; a force does so over one fixed step.</summary>
         public void AddForce(Vector2 force, ForceMode2D mode = ForceMode2D.Force)
         {
             velocity += force / mass * (mode == ForceMode2D.Impulse ? 1 : Time.fixedDeltaTime);
-            awake = true;
         }
 
-        public void WakeUp() { awake = true; }
-        public bool IsAwake() => awake;
+        /// <summary>Bodies never sleep here, so there is nothing to wake.</summary>
+        public void WakeUp() { }
     }
 
     public class Rigidbody : Component
@@ -50,7 +48,6 @@ namespace UnityEngine
 
     public class Collider : Component
     {
-        public bool enabled = true;
         public bool isTrigger;
         public Rigidbody attachedRigidbody => GetComponent<Rigidbody>();
     }
