@@ -199,14 +199,7 @@ namespace UnityEngine
         /// <summary>Calls a message by name, private or public; a method without parameters ignores the arguments.</summary>
         internal static void Call(Component c, string name, params object[] args)
         {
-            Type type = c.GetType();
-            if (!methods.TryGetValue((type, name), out MethodInfo m))
-            {
-                for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-                    foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                        if (candidate.Name == name && candidate.GetParameters().Length <= Math.Max(1, args?.Length ?? 1)) { m = candidate; break; }
-                methods[(type, name)] = m;
-            }
+            MethodInfo m = FindMethod(c.GetType(), name, Math.Max(1, args?.Length ?? 1));
             if (m == null) return;
             int count = m.GetParameters().Length;
             object[] pass = new object[count];
@@ -217,6 +210,16 @@ namespace UnityEngine
                 if (result is IEnumerator routine && c is MonoBehaviour owner) StartCoroutine(owner, routine);
             }
             catch (TargetInvocationException e) { Report(e.InnerException); }
+        }
+
+        /// <summary>The script's method of that name, private or public, taking at most maxParameters.</summary>
+        internal static MethodInfo FindMethod(Type type, string name, int maxParameters)
+        {
+            if (methods.TryGetValue((type, name), out MethodInfo m)) return m;
+            for (Type t = type; m == null && t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                foreach (MethodInfo candidate in t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (candidate.Name == name && candidate.GetParameters().Length <= maxParameters) { m = candidate; break; }
+            return methods[(type, name)] = m;
         }
 
         /// <summary>As in Unity, an exception in a message is logged and the frame goes on.</summary>
@@ -258,9 +261,9 @@ namespace UnityEngine
         }
 
         /// <summary>Copies an object, its scripts' fields and its children; the copy then wakes.</summary>
-        internal static GameObject Clone(GameObject source, Transform parent)
+        internal static GameObject Clone(GameObject source)
         {
-            GameObject copy = CloneInactive(source, parent, source.name + "(Clone)");
+            GameObject copy = CloneInactive(source, null, source.name + "(Clone)");
             if (copy.activeInHierarchy)
             {
                 List<GameObject> subtree = new List<GameObject>();
@@ -315,13 +318,8 @@ namespace UnityEngine
         public void Invoke(string methodName, float time) => Host.AddInvoke(this, methodName, time);
         public Coroutine StartCoroutine(IEnumerator routine) => Host.StartCoroutine(this, routine);
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            MethodInfo m = null;
-            for (Type t = GetType(); m == null && t != typeof(MonoBehaviour); t = t.BaseType)
-                m = t.GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            return StartCoroutine((IEnumerator)m.Invoke(this, null));
-        }
+        public Coroutine StartCoroutine(string methodName) =>
+            StartCoroutine((IEnumerator)Host.FindMethod(GetType(), methodName, 1).Invoke(this, null));
 
         public static void print(object message) => Debug.Log(message);
     }

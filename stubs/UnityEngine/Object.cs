@@ -35,22 +35,20 @@ namespace UnityEngine
             if (go != null) go.transform.root.gameObject.keepOnLoad = true;
         }
 
-        public static T Instantiate<T>(T original) where T : Object => Instantiate(original, null);
-
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            T copy = Instantiate(original, null);
+            T copy = Instantiate(original);
             Transform t = (copy as GameObject)?.transform ?? (copy as Component).transform;
             t.position = position;
             t.rotation = rotation;
             return copy;
         }
 
-        static T Instantiate<T>(T original, Transform parent) where T : Object
+        public static T Instantiate<T>(T original) where T : Object
         {
-            if (original is GameObject go) return Host.Clone(go, parent) as T;
+            if (original is GameObject go) return Host.Clone(go) as T;
             Component c = original as Component;
-            GameObject clone = Host.Clone(c.gameObject, parent);
+            GameObject clone = Host.Clone(c.gameObject);
             return clone.components[c.gameObject.components.IndexOf(c)] as T;
         }
     }
