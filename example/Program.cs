@@ -63,6 +63,7 @@ static class Program
         {
             if (frame == 5) Input.SetAxis("Horizontal", 1);
             if (frame == 30) Input.SetAxis("Horizontal", 0);
+            // The stand-in has no gravity, so after this jump the player keeps rising at a constant speed.
             if (frame == 31) Input.SetButton("Jump", true);
             if (frame == 32) Input.SetButton("Jump", false);
             if (frame == 40) Input.SetKey(KeyCode.A, true);

@@ -9,11 +9,12 @@ public class H2DCharacterStats : MonoBehaviour
     public H2DHudLifeBar lifeBar;
 
     /// <summary>
-    /// Damage is truncated, so 2.7 deals 2. A zero pushback leaves the body alone.
+    /// Damage is truncated, so 2.7 deals 2, and health stops at 0. A zero pushback leaves the body alone.
     /// </summary>
     public void Damage(float damage, Vector2 pushback)
     {
         health -= (int)damage;
+        if (health < 0) health = 0;
 
         if (pushback != Vector2.zero)
         {

@@ -225,7 +225,7 @@ public class Phony : MonoBehaviour
     {
         if (sound != null)
         {
-            return PlaySoundParams(sound, latch, target, Vector3.zero);
+            return PlaySoundParams(sound, latch, target, target.position);
         }
         throw new Exception("The passed sound is null.");
     }
@@ -334,12 +334,12 @@ public class Phony : MonoBehaviour
             channel = RegisterChannel(trackId);
         }
 
-        if (channel != null && !parallel)
+        if (channel != null)
         {
             // Faded channels keep playing at volume 0; they are not stopped.
             foreach (Channel i in channels)
             {
-                if (i.audioSource.isPlaying)
+                if (!parallel && i.audioSource.isPlaying)
                 {
                     LeanTween.value(i.gameObject, i.audioSource.volume, 0, channelFade)
                         .setEase(tweenMode).setOnUpdate(i.UpdateVolume);

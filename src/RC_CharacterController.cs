@@ -141,7 +141,7 @@ public class RC_CharacterController : MonoBehaviour {
     }
     void ApplyForceX(float force) {
         float x = force * acceleration;
-        _body.AddForce(new Vector2(x, _body.velocity.y), ForceMode2D.Impulse);
+        _body.AddForce(new Vector2(x, 0), ForceMode2D.Impulse);
         // Caps the speed at the target. With force 5 and acceleration 5, the impulse is 25, and
         // any x velocity above 5 is cut back to 5.
         if ((force > 0 && _body.velocity.x > force) || (force < 0 && _body.velocity.x < force)) {

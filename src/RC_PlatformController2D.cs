@@ -132,7 +132,7 @@ public class RC_PlatformController2D : MonoBehaviour
         // Adds an impulse of force times acceleration, then caps speed at force, e.g. target 5
         // with speed 7 gives 5. With zero input there is neither impulse nor cap, so only drag and
         // friction slow the body.
-        _body.AddForce(new Vector2(totalForce, _body.velocity.y), ForceMode2D.Impulse);
+        _body.AddForce(new Vector2(totalForce, 0), ForceMode2D.Impulse);
 
 
         if (force > 0 && _body.velocity.x > force) //Going right

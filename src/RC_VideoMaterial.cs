@@ -68,14 +68,15 @@ public class RC_VideoMaterial : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Completion is judged by the audio clock. When it reaches the clip length, the audio is
-	/// rewound and onVideoComplete fires.
+	/// Completion is judged by the audio clock. When it reaches the clip length, onVideoComplete
+	/// fires, and a looping movie's audio is rewound.
 	/// </summary>
 	public void Update(){
 		if(_audioSource != null){
 			if(_audioSource.isPlaying){
 				if(_audioSource.time >= _audioSource.clip.length){
-					_audioSource.time = 0;
+					if(loop)
+						_audioSource.time = 0;
 					if(onVideoComplete != null){
 						onVideoComplete.Invoke();
 					}

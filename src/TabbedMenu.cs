@@ -18,7 +18,7 @@ public class TabbedMenu : MonoBehaviour
 	{
 		foreach(MenuTab tab in tabs)
 		{
-			tab.m_button.enabled = true;
+			tab.m_button.interactable = true;
 			tab.m_content.SetActive(false);
 		}
 	}

@@ -154,6 +154,7 @@ public class AudioTests : EngineTest
         MovieTexture movie = new MovieTexture(320, 240, 1, Clip("soundtrack", 1));
         screen.GetComponent<Renderer>().sharedMaterial.mainTexture = movie;
         RC_VideoMaterial video = screen.AddComponent<RC_VideoMaterial>();
+        video.loop = false;
         int played = 0, stopped = 0, completed = 0;
         video.onVideoPlay = new UnityEvent();
         video.onVideoStop = new UnityEvent();
@@ -184,13 +185,12 @@ public class AudioTests : EngineTest
 
         video.Play();
         Assert.Equal(2, played);
-        Host.Run(1.1f);
+        Host.Run(3.5f);
         Assert.Equal(1, completed);
-        Assert.True(video.IsPlaying());
+        Assert.False(screen.GetComponent<AudioSource>().isPlaying);
 
         video.Stop();
         Assert.Equal(1, stopped);
         Assert.False(video.IsPlaying());
-        Assert.False(screen.GetComponent<AudioSource>().isPlaying);
     }
 }

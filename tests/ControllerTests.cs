@@ -79,6 +79,7 @@ public class ControllerTests : EngineTest
 
         Input.SetAxis("Vertical", 0);
         Frames(2);
+        Assert.Equal(680, body.velocity.y);
         Assert.False(player.GetComponent<Animator>().GetBool("Ground"));
         Assert.True(Physics2D.GetIgnoreLayerCollision(10, 11));
         Press("Jump");
@@ -213,6 +214,12 @@ public class ControllerTests : EngineTest
         stats.Damage(1.5f, new Vector2(2, 3));
         Assert.Equal(2, stats.health);
         Assert.Equal(new Vector2(2, 3), hero.GetComponent<Rigidbody2D>().velocity);
+        stats.Damage(1, Vector2.zero);
+        Host.Run(0.6f);
+        stats.Damage(3, Vector2.zero);
+        Host.Run(0.6f);
+        Assert.Equal(0, stats.health);
+        Assert.Equal("empty,empty,empty", Shown(stats.lifeBar));
     }
 
     [Fact]

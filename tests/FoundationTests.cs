@@ -10,8 +10,10 @@ public class FoundationTests : EngineTest
         rotate.transform.position = new Vector3(3, 1, 0);
         rotate.axis = Vector3.up;
         rotate.speed = 90;
+        Transform still = new GameObject("still").AddComponent<RotateObject>().transform;
 
         Host.Run(1);
+        Near(1, still.rotation.w, 1e-5f);
 
         Near(90, rotate.transform.eulerAngles.y, 0.5f);
         Near(new Vector3(3, 1, 0), rotate.transform.position);

@@ -107,9 +107,8 @@ public class GameTests : EngineTest
         menu.ShowTab("b");
         Assert.True(menu.tabs[0].m_button.interactable && !menu.tabs[0].m_content.activeSelf);
         Assert.True(!menu.tabs[1].m_button.interactable && menu.tabs[1].m_content.activeSelf);
-        menu.tabs[0].m_button.enabled = false;
         menu.HideAllTabs();
-        Assert.True(menu.tabs.TrueForAll(t => t.m_button.enabled && !t.m_content.activeSelf));
+        Assert.True(menu.tabs.TrueForAll(t => t.m_button.interactable && !t.m_content.activeSelf));
     }
 
     [Fact]

@@ -68,6 +68,7 @@ public class PhonyTests : EngineTest
             Assert.Null(s.GetComponent<PhonyPlayer>());
         }
         Assert.Same(target.transform, child.transform.parent);
+        Near(new Vector3(2, 0, 0), still.transform.position);
         Near(new Vector3(5, 5, 0), atPoint.transform.position);
         Assert.Equal("PhonySound(hit)", mime.name);
         target.transform.position = new Vector3(-3, 1, 0);
@@ -119,6 +120,10 @@ public class PhonyTests : EngineTest
         Host.Run(1.1f);
         Near(0f, theme.audioSource.volume);
         Assert.True(theme.audioSource.isPlaying);
+        Near(0.9f, battle.audioSource.volume);
+        Phony.PlayChannel("theme", true);
+        Host.Run(1.1f);
+        Near(0.6f, theme.audioSource.volume);
         Near(0.9f, battle.audioSource.volume);
 
         Phony.PlayChannel("nothing");
