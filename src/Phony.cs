@@ -124,11 +124,14 @@ public class Phony : MonoBehaviour
         }
 
         // Grab and save mixer groups
-        foreach (AudioMixerGroup i in mixer.FindMatchingGroups("Master"))
+        if (mixer != null)
         {
-            // Dictionary.Add throws on a repeated key. Group names under Master must therefore be
-            // unique, and since the dictionary is static, Start must not run twice.
-            mixerGroups.Add(i.name, i);
+            foreach (AudioMixerGroup i in mixer.FindMatchingGroups("Master"))
+            {
+                // Dictionary.Add throws on a repeated key. Group names under Master must therefore
+                // be unique, and since the dictionary is static, Start must not run twice.
+                mixerGroups.Add(i.name, i);
+            }
         }
 
         if (mixerGroups.Count == 1)
@@ -336,10 +339,11 @@ public class Phony : MonoBehaviour
 
         if (channel != null)
         {
-            // Faded channels keep playing at volume 0; they are not stopped.
+            // Faded channels keep playing at volume 0; they are not stopped. The requested channel
+            // only fades in.
             foreach (Channel i in channels)
             {
-                if (!parallel && i.audioSource.isPlaying)
+                if (!parallel && i != channel && i.audioSource.isPlaying)
                 {
                     LeanTween.value(i.gameObject, i.audioSource.volume, 0, channelFade)
                         .setEase(tweenMode).setOnUpdate(i.UpdateVolume);
@@ -359,6 +363,10 @@ public class Phony : MonoBehaviour
     public static void PlayChannelInstant(string trackId, bool parallel = false)
     {
         Channel channel = FindChannel(trackId);
+        if (channel == null)
+        {
+            channel = RegisterChannel(trackId);
+        }
 
         // Stop all other music channels
         if (!parallel)
@@ -482,7 +490,7 @@ public class Phony : MonoBehaviour
 
     public static void UnregisterChannel(Channel channel)
     {
-        if (FindChannel(channel.track.id) == null)
+        if (!channels.Contains(channel))
         {
             Debug.LogError("The channel could not be unregistered as it does not seem to be registered.");
             return;
@@ -490,6 +498,7 @@ public class Phony : MonoBehaviour
 
         channels.Remove(channel);
         Destroy(channel.gameObject);
+        RenameChannels();
     }
     public static void UnregisterChannel(int channelIndex)
     {
@@ -503,6 +512,7 @@ public class Phony : MonoBehaviour
 
         channels.RemoveAt(channelIndex);
         Destroy(src.gameObject);
+        RenameChannels();
     }
 
     public static void UnregisterChannel(string trackId)
@@ -631,7 +641,7 @@ public class Phony : MonoBehaviour
     {
         foreach (PhonyTrack i in music)
         {
-            if (i.id == target.name)
+            if (i.clip == target.clip)
             {
                 return i;
             }

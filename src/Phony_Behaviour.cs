@@ -299,7 +299,7 @@ public class PhonyEvent : MonoBehaviour
 /// Starts a music channel on the selected events through PlayChannel, which fades out every other
 /// playing channel. Only referenceTrack is used, and an empty one does nothing.
 /// </summary>
-[AddComponentMenu("Audio/Sound Event")]
+[AddComponentMenu("Audio/Music Event")]
 public class PhonyMusicEvent : MonoBehaviour
 {
     public string referenceTrack;
@@ -429,7 +429,10 @@ public class PhonyMusicEvent : MonoBehaviour
     {
         if (onTriggerExit)
         {
-            Phony.PlayChannel(referenceTrack);
+            if (referenceTrack != string.Empty)
+            {
+                Phony.PlayChannel(referenceTrack);
+            }
         }
     }
 
@@ -448,7 +451,10 @@ public class PhonyMusicEvent : MonoBehaviour
     {
         if (onTriggerExit)
         {
-            Phony.PlayChannel(referenceTrack);
+            if (referenceTrack != string.Empty)
+            {
+                Phony.PlayChannel(referenceTrack);
+            }
         }
     }
 

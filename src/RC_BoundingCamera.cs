@@ -156,12 +156,12 @@ public class RC_BoundingCamera : MonoBehaviour
 
                 if (p.x < rect.x)
                     dist = rect.x - p.x;
-                else if (p.x > rect.width)
-                    dist = p.x - rect.width;
+                else if (p.x > rect.xMax)
+                    dist = p.x - rect.xMax;
                 else if (p.y < rect.y)
                     dist = rect.y - p.y;
-                else if (p.y > rect.height)
-                    dist = p.y - rect.height;
+                else if (p.y > rect.yMax)
+                    dist = p.y - rect.yMax;
 
                 // Only the first target found outside counts. Zoom-out speed scales with
                 // overshoot: 100 px past the edge lowers the buffer by 10 per second.

@@ -254,7 +254,7 @@ public class RC_CharacterController : MonoBehaviour {
         else if (airMovement == InAirMovementType.AppliedForce) {
             ApplyForceX(_horizontalMovement * MovementSpeed());
         }
-        else {
+        else if (airMovement == InAirMovementType.SetForce) {
             SetForceX(_horizontalMovement * MovementSpeed());
         }
     }

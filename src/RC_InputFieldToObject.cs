@@ -31,8 +31,7 @@ public class RC_InputFieldToObject : MonoBehaviour {
 
 	void UpdateInput(InputField target)
 	{
-		// Sends the text of the displayed text component, not input.text.
-		targetValue.Invoke (target.textComponent.text);
+		targetValue.Invoke (target.text);
 
 	}
 

@@ -252,8 +252,7 @@ public class RC_PlatformController2D : MonoBehaviour
             }
             else if (airMovement == InAirMovementType.None)
             {
-                // Airborne with None skips horizontal control and the platform layer update. This
-                // happens only when canJump is on; otherwise None reaches SetForceX below.
+                // Airborne with None skips horizontal control and the platform layer update.
                 return;
             }
 
@@ -276,7 +275,7 @@ public class RC_PlatformController2D : MonoBehaviour
             ApplyForceX(_horizontalMovement * MovementSpeed());
         else if (airMovement == InAirMovementType.AppliedForce)
             ApplyForceX(_horizontalMovement * MovementSpeed());
-        else
+        else if (airMovement == InAirMovementType.SetForce)
             SetForceX(_horizontalMovement * MovementSpeed());
     }
 

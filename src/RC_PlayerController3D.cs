@@ -85,6 +85,11 @@ public class RC_PlayerController3D : MonoBehaviour
         RC_GameManager.OnGameStateChanged += GameStateChanged;
     }
 
+    void OnDestroy()
+    {
+        RC_GameManager.OnGameStateChanged -= GameStateChanged;
+    }
+
     void GameStateChanged(RC_GameManager.GameState current, RC_GameManager.GameState next)
     {
         // The cursor is freed only when pausing; every other state locks and hides it.

@@ -155,7 +155,6 @@ public class GameTests : EngineTest
         RC_DropdownValueToObject dropdown = new GameObject("dropdown").AddComponent<RC_DropdownValueToObject>();
         RC_InputFieldToObject field = new GameObject("field").AddComponent<RC_InputFieldToObject>();
         InputField input = field.GetComponent<InputField>();
-        input.textComponent = new GameObject("text").AddComponent<Text>();
         List<object> sent = new List<object>();
         dropdown.targetFuntion.AddListener(v => sent.Add(v));
         field.targetValue.AddListener(v => sent.Add(v));

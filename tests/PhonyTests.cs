@@ -137,13 +137,14 @@ public class PhonyTests : EngineTest
     [Fact]
     public void InstantPlayAndTheStopsEndWhatTheyName()
     {
-        Phony.RegisterChannel("theme");
         Phony.RegisterChannel(Phony.FindTrack("battle"));
-        Phony.Channel theme = Phony.FindChannel("theme"), battle = Phony.FindChannel("battle");
+        Phony.Channel battle = Phony.FindChannel("battle");
 
         Phony.PlayChannelInstant("battle");
         Assert.Equal(0.9f, battle.audioSource.volume);
+        // A track with no channel yet gets one, as with PlayChannel.
         Phony.PlayChannelInstant("theme");
+        Phony.Channel theme = Phony.FindChannel("theme");
         Assert.False(battle.audioSource.isPlaying);
         Assert.True(theme.audioSource.isPlaying);
         Phony.PlayChannelInstant("battle", true);
@@ -177,6 +178,7 @@ public class PhonyTests : EngineTest
         Phony.AssignChannel(extra);
 
         Assert.Same(second, Phony.FindChannel("battle"));
+        Assert.Same(Phony.FindTrack("battle"), Phony.TraceImprintedTrack(second.audioSource));
         Assert.Same(third, Phony.FindChannel("extra"));
         Assert.Equal(0f, first.audioSource.volume);
         Assert.Same(mixer.FindMatchingGroups("Master")[0], first.audioSource.outputAudioMixerGroup);
@@ -192,6 +194,7 @@ public class PhonyTests : EngineTest
         Assert.Null(Phony.FindChannel("extra"));
         Phony.UnregisterChannel(first);
         Assert.Null(Phony.FindChannel("theme"));
+        Phony.UnregisterChannel(Phony.RegisterChannel());
         Host.Frame();
         Assert.True(first.gameObject == null && second.gameObject == null && third.gameObject == null);
 

@@ -38,11 +38,6 @@ namespace UnityEngine.UI
         public Sprite sprite;
     }
 
-    public class Text : Graphic
-    {
-        public string text = string.Empty;
-    }
-
     public struct Navigation
     {
         public Selectable selectOnUp, selectOnDown, selectOnLeft, selectOnRight;
@@ -63,23 +58,11 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick = new ButtonClickedEvent();
     }
 
-    /// <summary>Setting text shows it in textComponent, as the field's display does.</summary>
     public class InputField : Selectable
     {
         public class SubmitEvent : UnityEvent<string> { }
         public SubmitEvent onEndEdit = new SubmitEvent();
-        public Text textComponent;
-        string _text = string.Empty;
-
-        public string text
-        {
-            get => _text;
-            set
-            {
-                _text = value;
-                if (textComponent != null) textComponent.text = value;
-            }
-        }
+        public string text = string.Empty;
     }
 
     /// <summary>Setting a new value raises onValueChanged.</summary>
