@@ -348,12 +348,12 @@ public class BasicAI : MonoBehaviour
 	    ContactPoint2D contact = coll.contacts[0];
 
 	    // let's check the x first
-	    float xx = contact.normal.x;
-	    float yy = contact.normal.y;
+	    float normalX = contact.normal.x;
+	    float normalY = contact.normal.y;
 
-	    if (Mathf.Abs(xx) > Mathf.Abs(yy)) 
+	    if (Mathf.Abs(normalX) > Mathf.Abs(normalY)) 
 	    { 
-	        if (xx > 0)
+	        if (normalX > 0)
 	        {
 	            // move right
 	            _dir = 3;

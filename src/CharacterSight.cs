@@ -60,16 +60,16 @@ public class CharacterSight : MonoBehaviour
     	if(targetTags.Contains(otherTag))
     	{
 			// Create a vector from the enemy to the player and store the angle between it and right.
-		    Vector3 dirFromNpc       = transform.position;
-		    Vector3 dirToTarget      = (other.transform.position - dirFromNpc).normalized;
+		    Vector3 npcPosition      = transform.position;
+		    Vector3 dirToTarget      = (other.transform.position - npcPosition).normalized;
 		    float sphereRadius       = col.radius;
 		    // Vector3.Angle is unsigned, from 0 to 180, so comparing it with the half angle gives
 		    // a symmetric cone.
 		    float enemyToPlayerAngle = Vector3.Angle (dirToTarget, transform.right);
 
-		    float npcToTargetDist    = Vector2.Distance(dirFromNpc, other.transform.position);
+		    float npcToTargetDist    = Vector2.Distance(npcPosition, other.transform.position);
 
-		    RaycastHit2D[] hits      = Physics2D.RaycastAll(dirFromNpc, dirToTarget, sphereRadius, layerMask);
+		    RaycastHit2D[] hits      = Physics2D.RaycastAll(npcPosition, dirToTarget, sphereRadius, layerMask);
 
 		    if(hits.Length > 0)
 		    {
@@ -84,7 +84,7 @@ public class CharacterSight : MonoBehaviour
 					{
 					    if(debug)
 					    {
-							Debug.DrawRay(dirFromNpc, dirToTarget * npcToTargetDist, debugColor);
+							Debug.DrawRay(npcPosition, dirToTarget * npcToTargetDist, debugColor);
 						}
 					}
 					// If not, ray is gray
@@ -92,7 +92,7 @@ public class CharacterSight : MonoBehaviour
 					{
 						if(debug)
 						{
-							Debug.DrawRay(dirFromNpc, dirToTarget * npcToTargetDist, Color.gray);
+							Debug.DrawRay(npcPosition, dirToTarget * npcToTargetDist, Color.gray);
 						}
 					}
 			    }

@@ -23,11 +23,11 @@ public class H2DHudLifeBar : MonoBehaviour {
 	public void SetHealthBar ( int value ) {
 
 		for(int i = 0; i < canvasImages.Count; i++){
-			int mock = (i + 1)*imageHP;
+			int fullValue = (i + 1)*imageHP;
 
-			if(value >= mock)
+			if(value >= fullValue)
 				canvasImages[i].sprite = fullHealth;
-			else if(value < mock - imageHP/2){
+			else if(value < fullValue - imageHP/2){
 				// A loss shows the flash sprite first, and RemoveFlash settles it after flashTime.
 				if(canvasImages[i].sprite == halfHealth)
 					canvasImages[i].sprite = flashHalfHealth;
@@ -54,11 +54,11 @@ public class H2DHudLifeBar : MonoBehaviour {
 			else {
 				canvasImages[i].enabled = true;
 				
-				int mock = (i + 1)*imageHP;
+				int fullValue = (i + 1)*imageHP;
 
-				if(value >= mock)
+				if(value >= fullValue)
 					canvasImages[i].sprite = fullHealth;
-				else if(value < mock - imageHP/2){
+				else if(value < fullValue - imageHP/2){
 					if(canvasImages[i].sprite == halfHealth)
 						canvasImages[i].sprite = flashHalfHealth;
 					else

@@ -25,26 +25,26 @@ public class MenuInterface : MonoBehaviour {
 	{
 		// Steps right, falling back to down, and keeps going past non-interactable buttons.
 		do{
-			Button candiate;
+			Button candidate;
 		if(active.navigation.selectOnRight != null)
-			candiate = (Button)active.navigation.selectOnRight;
+			candidate = (Button)active.navigation.selectOnRight;
 		else
-			candiate = (Button)active.navigation.selectOnDown;
-			candiate.Select();
-			active = candiate;
+			candidate = (Button)active.navigation.selectOnDown;
+			candidate.Select();
+			active = candidate;
 		} while(!active.interactable);
 	}
 
 	void HighlightPrev()
 	{
 		do{
-			Button candiate;
+			Button candidate;
 		if(active.navigation.selectOnLeft != null)
-			candiate = (Button)active.navigation.selectOnLeft;
+			candidate = (Button)active.navigation.selectOnLeft;
 		else
-			candiate = (Button)active.navigation.selectOnUp;
-			candiate.Select();
-			active = candiate;
+			candidate = (Button)active.navigation.selectOnUp;
+			candidate.Select();
+			active = candidate;
 		} while(!active.interactable);
 	}
 

@@ -163,9 +163,9 @@ public class Phony : MonoBehaviour
                 // sources whose loop was switched off.
                 if (!managed[i].isPlaying)
                 {
-                    GameObject tmp = managed[i].gameObject;
+                    GameObject soundObject = managed[i].gameObject;
                     managed.Remove(managed[i]);
-                    Destroy(tmp);
+                    Destroy(soundObject);
                 }
             }
         }
@@ -273,33 +273,33 @@ public class Phony : MonoBehaviour
     /// The source is not started here. PhonyPlayer plays it once the clip is set and passes it to
     /// ManageSound.
     /// </summary>
-    private static GameObject PlaySoundParams(PhonySound sound, LatchMode latch, Transform tran, Vector3 vec)
+    private static GameObject PlaySoundParams(PhonySound sound, LatchMode latch, Transform target, Vector3 position)
     {
-        GameObject tmp;
+        GameObject soundObject;
         if (latch == LatchMode.Mime)
         {
             // Mime objects are not parented; the target is passed to Mime instead.
-            tmp = new GameObject("PhonySound(" + sound.id + ")", typeof(AudioSource), typeof(PhonyPlayer), typeof(Mime));
-            tmp.GetComponent<Mime>().target = tran;
+            soundObject = new GameObject("PhonySound(" + sound.id + ")", typeof(AudioSource), typeof(PhonyPlayer), typeof(Mime));
+            soundObject.GetComponent<Mime>().target = target;
         }
         else
         {
-            tmp = new GameObject(sound.id, typeof(AudioSource), typeof(PhonyPlayer));
+            soundObject = new GameObject(sound.id, typeof(AudioSource), typeof(PhonyPlayer));
 
             if (latch == LatchMode.Child)
             {
                 // Passing false keeps the zero local position, so the sound sits at the target's
                 // origin and moves with it.
-                tmp.transform.SetParent(tran, false);
+                soundObject.transform.SetParent(target, false);
             }
             else
             {
-                tmp.transform.position = vec;
+                soundObject.transform.position = position;
             }
         }
 
-        ImprintSound(sound, tmp.GetComponent<AudioSource>());
-        return tmp;
+        ImprintSound(sound, soundObject.GetComponent<AudioSource>());
+        return soundObject;
     }
 
     public static void StopAllSounds()
@@ -508,10 +508,10 @@ public class Phony : MonoBehaviour
             return;
         }
 
-        Channel src = channels[channelIndex];
+        Channel channel = channels[channelIndex];
 
         channels.RemoveAt(channelIndex);
-        Destroy(src.gameObject);
+        Destroy(channel.gameObject);
         RenameChannels();
     }
 
@@ -523,10 +523,10 @@ public class Phony : MonoBehaviour
             return;
         }
 
-        Channel src = FindChannel(trackId);
+        Channel channel = FindChannel(trackId);
 
-        channels.Remove(src);
-        Destroy(src.gameObject);
+        channels.Remove(channel);
+        Destroy(channel.gameObject);
 
         // Closes the gap in the names. Example: removing "Channel 1" of three renames the last
         // channel to "Channel 1".

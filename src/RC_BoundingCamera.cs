@@ -132,7 +132,7 @@ public class RC_BoundingCamera : MonoBehaviour
     {
         Rect rect = cam.pixelRect;
         Rect innerRect = rect;
-        bool shouldZoomOut = true;
+        bool shouldZoomIn = true;
 
         float margin = 20f;
         rect.x = margin;
@@ -166,16 +166,16 @@ public class RC_BoundingCamera : MonoBehaviour
                 // Only the first target found outside counts. Zoom-out speed scales with
                 // overshoot: 100 px past the edge lowers the buffer by 10 per second.
                 addedBuffer -= Time.deltaTime * (dist / 10f);
-                shouldZoomOut = false;
+                shouldZoomIn = false;
                 break;
             }
 
             if (!innerRect.Contains(p))
-                shouldZoomOut = false;
+                shouldZoomIn = false;
         }
 
         // Zooms back in at 10 per second, only while the buffer is still negative.
-        if (shouldZoomOut && addedBuffer < 0)
+        if (shouldZoomIn && addedBuffer < 0)
         {
             addedBuffer += Time.deltaTime * 10f;
         }
