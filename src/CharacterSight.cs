@@ -78,8 +78,6 @@ public class CharacterSight : MonoBehaviour
 
 			    if(visible)
 			    {
-			    	RaycastHit2D hit = hits[index];
-
 					if (enemyToPlayerAngle < fieldOfViewFromCenter)
 					{
 					    if(debug)

@@ -225,11 +225,11 @@ public class RC_PlatformController2D : MonoBehaviour
         }
 
         if (canCrouch)
-            _crouched = _verticalMovement < 0f ? true : false;
+            _crouched = _verticalMovement < 0f;
         else _crouched = false;
 
         if (canRun)
-            _isRunning = Input.GetButton("Run") ? true : false;
+            _isRunning = Input.GetButton("Run");
     }
 
     private void PlatformPhysics()

@@ -17,9 +17,8 @@ public class RC_RandomMaterialColor : MonoBehaviour {
 		if(rend){
 			// Hue is fully random. Saturation and brightness come from the given ranges, which
 			// default to 1.
-			HSBColor temp = new HSBColor(Random.Range(0f,1f), Random.Range(saturationMin, saturationMax), Random.Range(brightnessMin, brightnessMax));	
-			Color c = temp.ToColor();
-			rend.material.color = c;
+			HSBColor color = new HSBColor(Random.Range(0f,1f), Random.Range(saturationMin, saturationMax), Random.Range(brightnessMin, brightnessMax));
+			rend.material.color = color.ToColor();
 		}
 
 		Destroy (this);

@@ -53,14 +53,12 @@ public class RC_VideoMaterial : MonoBehaviour {
 
 		Renderer myRenderer = GetComponent<Renderer>();
 		if(myRenderer){
-			Material mat = myRenderer.material;
-			return mat;
+			return myRenderer.material;
 		}
 
 		Image myImage = GetComponent<Image>();
 		if(myImage){
-			Material mat = myImage.material;
-			return mat;
+			return myImage.material;
 		}
 
 		Debug.LogError("Could not find Video Material. Gameobject does not have a Renderer or Image component.");

@@ -214,8 +214,7 @@ public class TopDown_AI : MonoBehaviour
 			ChangeDirections(Random.Range(1, 5)); //UP, DOWN, LEFT, RIGHT
 		}
 
-		float anim_speed = currentVelocity.magnitude;
-		_anim.SetFloat("Speed", anim_speed);
+		_anim.SetFloat("Speed", currentVelocity.magnitude);
 	}
 
 	void DoChase()
@@ -231,8 +230,7 @@ public class TopDown_AI : MonoBehaviour
 			ChangeDirections(Random.Range(1, 5)); //UP, DOWN, LEFT, RIGHT
 		}
 
-		float anim_speed = currentVelocity.magnitude;
-		_anim.SetFloat("Speed", anim_speed);
+		_anim.SetFloat("Speed", currentVelocity.magnitude);
 	}
 
 	/// <summary>
@@ -244,8 +242,7 @@ public class TopDown_AI : MonoBehaviour
 
 		currentVelocity      = directionVelocity;
 
-		float anim_speed = currentVelocity.magnitude;
-		_anim.SetFloat("Speed", anim_speed);
+		_anim.SetFloat("Speed", currentVelocity.magnitude);
 	}
 
 	void DoDiagonalMove()
@@ -254,8 +251,7 @@ public class TopDown_AI : MonoBehaviour
 
 		currentVelocity      = directionVelocity;
 
-		float anim_speed = currentVelocity.magnitude;
-		_anim.SetFloat("Speed", anim_speed);
+		_anim.SetFloat("Speed", currentVelocity.magnitude);
 	}
 
     /// <summary>
@@ -336,8 +332,7 @@ public class TopDown_AI : MonoBehaviour
     /// </summary>
     void FlipDirection(float rotation)
     {
-    	Quaternion rot = transform.rotation;
-    	Vector3 eulers = rot.eulerAngles;
+    	Vector3 eulers = transform.eulerAngles;
     	eulers.y = rotation;
 
     	transform.eulerAngles = eulers;
