@@ -84,9 +84,7 @@ namespace UnityEngine
 
     public struct RaycastHit
     {
-        public Vector3 point;
         public Vector3 normal;
-        public float distance;
     }
 
     public static class Physics
@@ -101,27 +99,18 @@ namespace UnityEngine
             if (dir.y >= 0) return false;
             float distance = (origin.y - radius) / -dir.y;
             if (distance < 0 || distance > maxDistance) return false;
-            hitInfo = new RaycastHit { point = origin + dir * (distance + radius), normal = Vector3.up, distance = distance };
+            hitInfo = new RaycastHit { normal = Vector3.up };
             return true;
         }
     }
 
     public class ControllerColliderHit
     {
-        public CharacterController controller;
         public Collider collider;
         public Vector3 point;
-        public Vector3 normal;
-        public Vector3 moveDirection;
-        public GameObject gameObject => collider.gameObject;
     }
 
-    public class Collision
-    {
-        public Collider collider;
-        public Vector3 relativeVelocity;
-        public GameObject gameObject => collider.gameObject;
-    }
+    public class Collision { }
 
     public abstract class Collider2D : Behaviour
     {
@@ -132,7 +121,7 @@ namespace UnityEngine
         internal Vector2 Center => (Vector2)transform.position + Vector2Scale(offset, transform.lossyScale);
         internal static Vector2 Vector2Scale(Vector2 a, Vector3 s) => new Vector2(a.x * Math.Abs(s.x), a.y * Math.Abs(s.y));
         internal abstract bool Overlaps(Vector2 point, float radius);
-        internal abstract float Raycast(Vector2 origin, Vector2 dir, out Vector2 normal);
+        internal abstract float Raycast(Vector2 origin, Vector2 dir);
     }
 
     public class BoxCollider2D : Collider2D
@@ -148,9 +137,8 @@ namespace UnityEngine
             return dx * dx + dy * dy <= radius * radius;
         }
 
-        internal override float Raycast(Vector2 origin, Vector2 dir, out Vector2 normal)
+        internal override float Raycast(Vector2 origin, Vector2 dir)
         {
-            normal = -dir;
             Vector2 min = Center - Half, max = Center + Half;
             float near = float.NegativeInfinity, far = float.PositiveInfinity;
             float[] o = { origin.x, origin.y }, d = { dir.x, dir.y }, lo = { min.x, min.y }, hi = { max.x, max.y };
@@ -163,11 +151,7 @@ namespace UnityEngine
                 }
                 float t1 = (lo[axis] - o[axis]) / d[axis], t2 = (hi[axis] - o[axis]) / d[axis];
                 if (t1 > t2) (t1, t2) = (t2, t1);
-                if (t1 > near)
-                {
-                    near = t1;
-                    normal = axis == 0 ? new Vector2(-Math.Sign(d[0]), 0) : new Vector2(0, -Math.Sign(d[1]));
-                }
+                near = Math.Max(near, t1);
                 far = Math.Min(far, t2);
             }
             if (near > far || far < 0) return -1;
@@ -183,32 +167,26 @@ namespace UnityEngine
 
         internal override bool Overlaps(Vector2 point, float r) => Vector2.Distance(point, Center) <= WorldRadius + r;
 
-        internal override float Raycast(Vector2 origin, Vector2 dir, out Vector2 normal)
+        internal override float Raycast(Vector2 origin, Vector2 dir)
         {
             Vector2 m = origin - Center;
             float rr = WorldRadius * WorldRadius, b = Vector2.Dot(m, dir), c = m.sqrMagnitude - rr;
-            normal = -dir;
             if (c <= 0) return 0;
             float disc = b * b - c;
             if (b > 0 || disc < 0) return -1;
-            float t = -b - (float)Math.Sqrt(disc);
-            normal = (origin + dir * t - Center).normalized;
-            return t;
+            return -b - (float)Math.Sqrt(disc);
         }
     }
 
     public struct ContactPoint2D
     {
-        public Vector2 point;
         public Vector2 normal;
-        public Collider2D collider;
         public Collider2D otherCollider;
     }
 
     public class Collision2D
     {
         public Collider2D collider;
-        public Collider2D otherCollider;
         public Vector2 relativeVelocity;
         public ContactPoint2D[] contacts = new ContactPoint2D[0];
         public GameObject gameObject => collider.gameObject;
@@ -217,8 +195,6 @@ namespace UnityEngine
     public struct RaycastHit2D
     {
         public Collider2D collider;
-        public Vector2 point;
-        public Vector2 normal;
         public float distance;
         public Transform transform => collider != null ? collider.transform : null;
     }
@@ -252,9 +228,9 @@ namespace UnityEngine
             foreach (Collider2D c in Host.Live<Collider2D>())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                float t = c.Raycast(origin, dir, out Vector2 normal);
+                float t = c.Raycast(origin, dir);
                 if (t >= 0 && t <= distance)
-                    hits.Add(new RaycastHit2D { collider = c, distance = t, point = origin + dir * t, normal = normal });
+                    hits.Add(new RaycastHit2D { collider = c, distance = t });
             }
             hits.Sort((a, b) => a.distance.CompareTo(b.distance));
             return hits.ToArray();
